@@ -23,15 +23,15 @@ internal class MemoryBankController : LumenSelectionScriptBase
 
     protected override void WriteLumenLevelReset(NetworkNode node)
     {
-        ReadMemoryBank((UInt16)ConstantProvider.ce(6), (Byte)ConstantProvider.ce(4), 2, Upd_LumenCorrectionOffset, node);
+        ReadMemoryBank((UInt16)ConstantProvider.ce(6), (Byte)ConstantProvider.ce(4), 2, ReceiveLumenLevelMessage, node);
     }
 
     protected override void WriteRatioReset(NetworkNode node)
     {
-        ReadMemoryBank((UInt16)ConstantProvider.ce(6), (Byte)ConstantProvider.ce(8), 1, Upd_LumenProfileSelection, node);
+        ReadMemoryBank((UInt16)ConstantProvider.ce(6), (Byte)ConstantProvider.ce(8), 1, ReceiveRatioMessage, node);
     }
 
-    protected override void WriteLumenCorrectionEnabled(bool lumenCorrectionEnabled, NetworkNode node)
+    protected override void WriteCorrectionValue(bool lumenCorrectionEnabled, NetworkNode node)
     {
         Byte value = lumenCorrectionEnabled ? (Byte)1 : (Byte)0;
         // Each write is wrapped in unlock, write, lock against the same bank.
@@ -40,7 +40,7 @@ internal class MemoryBankController : LumenSelectionScriptBase
         LockMemoryBank((UInt16)ConstantProvider.ce(6), node);
     }
 
-    protected override void WriteWordValue(Int32 value, NetworkNode node)
+    protected override void WriteLumenLevelValue(Int32 value, NetworkNode node)
     {
         // Convert.ToUInt16 throws OverflowException for values below 0 or above 65535, so
         // out-of-range levels fail before the bank is unlocked.
@@ -64,7 +64,7 @@ internal class MemoryBankController : LumenSelectionScriptBase
         LockMemoryBank((UInt16)ConstantProvider.ce(6), node);
     }
 
-    protected override void HandleFlagMessage(CommunicationMessage message)
+    protected override void ReceiveCorrectionMessage(CommunicationMessage message)
     {
         Byte[] data2 = new Byte[1];
         data2[0] = message.Data[0];
@@ -72,7 +72,7 @@ internal class MemoryBankController : LumenSelectionScriptBase
         AddCorrectionRow(BitConverter.ToBoolean(data2, 0));
     }
 
-    protected override void Upd_LumenCorrectionOffset(CommunicationMessage message)
+    protected override void ReceiveLumenLevelMessage(CommunicationMessage message)
     {
         Byte[] data2 = new Byte[2];
         // Swaps the big-endian reply into little-endian order for ToUInt16, so bytes { 0x01, 0x02
@@ -82,7 +82,7 @@ internal class MemoryBankController : LumenSelectionScriptBase
         AddLumenLevelRow(BitConverter.ToUInt16(data2, 0));
     }
 
-    protected override void Upd_LumenProfileSelection(CommunicationMessage message)
+    protected override void ReceiveRatioMessage(CommunicationMessage message)
     {
         AddRatioRow(message.Data[0]);
     }
