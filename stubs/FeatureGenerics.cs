@@ -20,7 +20,7 @@ namespace FeatureGenerics
         public static string Validator_IncorrectModelProvided { get { return "The model given to the validator of {0} is of another feature."; } }
         public static string ViewModel_Lumens { get { return "lm"; } }
         public static string ViewModel_Percentage { get { return "%"; } }
-        public static string Script_FeatureValueNotWithinRange { get { return "The value is not within the {0} and the {1}."; } }
+        public static string Script_FeatureValueNotWithinRange { get { return "The value is not within the range from {0} to {1}."; } }
     }
 }
 
