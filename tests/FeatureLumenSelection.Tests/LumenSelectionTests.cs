@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using CommLayer;
 using FeatureGenerics.DataHandler;
-using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
 using FeatureLumenSelection;
 using NetworkLayout;
