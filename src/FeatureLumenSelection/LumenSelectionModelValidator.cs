@@ -38,8 +38,8 @@ namespace FeatureLumenSelection
             }
 
             // With Min 100 and StepSize 50, level 225 gives 125 % 50 = 25, so it is marked
-            // invalid.
-            if ((model.LumenLevel.Value - model.LumenLevel.Min) % model.StepSize != 0)
+            // invalid. Max is accepted off the grid, as NormalizeLumenLevel keeps it.
+            if (model.LumenLevel.Value != model.LumenLevel.Max && (model.LumenLevel.Value - model.LumenLevel.Min) % model.StepSize != 0)
             {
                 model.LumenLevel.Status = ParameterStatus.Invalid;
                 model.LumenLevel.StatusMessage = string.Format(Strings.FeatureLumenSelection_Error_WrongValue, model.StepSize);
@@ -80,7 +80,8 @@ namespace FeatureLumenSelection
                     // Rounds to the nearest step from Min: Min 100, step 50, level 230 gives
                     // round(2.6) = 3, so 250. Math.Round uses banker's rounding, so a level
                     // exactly halfway goes to the even step: 225 gives round(2.5) = 2, so 200.
-                    newModel.LumenLevel.Value = (int)Math.Round((((double)model.LumenLevel.Value - model.LumenLevel.Min) / model.StepSize)) * model.StepSize + model.LumenLevel.Min;
+                    // A step above Max gives Max, the nearest accepted level.
+                    newModel.LumenLevel.Value = Math.Min((int)Math.Round((((double)model.LumenLevel.Value - model.LumenLevel.Min) / model.StepSize)) * model.StepSize + model.LumenLevel.Min, model.LumenLevel.Max);
                     newModel.LumenLevel.Validate();
                     // The clone is validated first and then copied back, so the model changes in a
                     // single update.

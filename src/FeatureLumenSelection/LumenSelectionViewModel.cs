@@ -22,10 +22,10 @@ namespace FeatureLumenSelection
         {
             // Events are dropped while the copy runs so the parameter updates do not fire handlers
             // midway; they are restored and one change notification is raised afterwards.
-            UnsubscribeEvents();
             LumenSelectionViewModelData data = model as LumenSelectionViewModelData;
             if (data == null)
                 throw new ArgumentException(Strings.ViewModel_PlatformMismatch);
+            UnsubscribeEvents();
             base.Copy(model);
             SubscribeEvents();
             InvokeViewModelChanged(false);

@@ -135,17 +135,22 @@ namespace FeatureLumenSelection.Tests
         [Fact]
         public void EditedLevelIsCheckedAgainstRangeAndStepGrid()
         {
-            plugin.InitializeViewModel(new StandInDevice(100, 10050, 300), viewModel);
+            plugin.InitializeViewModel(new StandInDevice(100, 10200, 300), viewModel);
 
             viewModel.LumenLevel.Value = 500;
             Assert.Equal(400, viewModel.LumenLevel.Value);
             Assert.Equal(ParameterStatus.Valid, viewModel.LumenLevel.Status);
 
-            viewModel.LumenLevel.Value = 10050;
-            Assert.Equal(10050, viewModel.LumenLevel.Value);
-            Assert.Equal(string.Format(Strings.FeatureLumenSelection_Error_WrongValue, 300), viewModel.LumenLevel.StatusMessage);
+            viewModel.LumenLevel.Value = 10160;
+            Assert.Equal(10200, viewModel.LumenLevel.Value);
+            Assert.True(viewModel.IsValid);
 
-            viewModel.LumenLevel.Value = 10051;
+            LumenSelectionViewModelData offGrid = (LumenSelectionViewModelData)viewModel.Clone();
+            offGrid.LumenLevel.Value = 500;
+            offGrid.ValidateModelDelegate(offGrid);
+            Assert.Equal(string.Format(Strings.FeatureLumenSelection_Error_WrongValue, 300), offGrid.LumenLevel.StatusMessage);
+
+            viewModel.LumenLevel.Value = 10201;
             Assert.Equal(ParameterStatus.Invalid, viewModel.LumenLevel.Status);
             Assert.False(viewModel.IsValid);
         }
