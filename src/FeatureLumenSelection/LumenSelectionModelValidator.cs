@@ -6,7 +6,8 @@ using Utility;
 namespace FeatureLumenSelection
 {
     /// <summary>
-    /// Enforces that the lumen level lies on a StepSize grid anchored at the parameter minimum.
+    /// Enforces that the lumen level lies on a StepSize grid anchored at the parameter minimum, or
+    /// equals the maximum.
     /// </summary>
     public static class LumenSelectionModelValidator
     {
