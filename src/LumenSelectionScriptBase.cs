@@ -33,39 +33,39 @@ internal abstract class LumenSelectionScriptBase : FeatureScript
 
     #region Actions
 
-    protected abstract void WriteCorrectionReset(NetworkLayout.NetworkNode node);
-    protected abstract void WriteLumenLevelReset(NetworkLayout.NetworkNode node);
-    protected abstract void WriteRatioReset(NetworkLayout.NetworkNode node);
+    protected abstract void ReadCorrectionValue(NetworkLayout.NetworkNode node);
+    protected abstract void ReadLumenLevelValue(NetworkLayout.NetworkNode node);
+    protected abstract void ReadRatioValue(NetworkLayout.NetworkNode node);
 
     /// <summary>
-    /// Empties the cached value first, then queues the reset with Read status, so the cache stays
+    /// Empties the cached value first, then queues the read with Read status, so the cache stays
     /// empty until a reply fills it again.
     /// </summary>
-    internal void ClearCorrectionTable(NetworkLayout.NetworkNode node)
+    internal void GetCorrectionValue(NetworkLayout.NetworkNode node)
     {
         // Reset FeatureData
         FeatureData[FeatureSet.LumenSelection.LumenCorrectionEnabled].Clear();
 
         // Queue action
-        QueueAction(() => WriteCorrectionReset(node), FeatureSet.LumenSelection.LumenCorrectionEnabled, ReadWriteStatus.Read, node);
+        QueueAction(() => ReadCorrectionValue(node), FeatureSet.LumenSelection.LumenCorrectionEnabled, ReadWriteStatus.Read, node);
     }
 
-    internal void ClearLumenLevelTable(NetworkLayout.NetworkNode node)
+    internal void GetLumenLevelValue(NetworkLayout.NetworkNode node)
     {
         // Reset FeatureData
         FeatureData[FeatureSet.LumenSelection.LumenLevel].Clear();
 
         // Queue action
-        QueueAction(() => WriteLumenLevelReset(node), FeatureSet.LumenSelection.LumenLevel, ReadWriteStatus.Read, node);
+        QueueAction(() => ReadLumenLevelValue(node), FeatureSet.LumenSelection.LumenLevel, ReadWriteStatus.Read, node);
     }
 
-    internal void ClearRatioTable(NetworkLayout.NetworkNode node)
+    internal void GetRatioValue(NetworkLayout.NetworkNode node)
     {
         // Reset FeatureData
         FeatureData[FeatureSet.LumenSelection.LuminaireOutputRatio].Clear();
 
         // Queue action
-        QueueAction(() => WriteRatioReset(node), FeatureSet.LumenSelection.LuminaireOutputRatio, ReadWriteStatus.Read, node);
+        QueueAction(() => ReadRatioValue(node), FeatureSet.LumenSelection.LuminaireOutputRatio, ReadWriteStatus.Read, node);
     }
 
     protected abstract void WriteCorrectionValue(Boolean lumenCorrectionEnabled, NetworkLayout.NetworkNode node);

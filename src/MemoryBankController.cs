@@ -16,17 +16,17 @@ internal class MemoryBankController : LumenSelectionScriptBase
         return new List<UInt16>() { (UInt16)ConstantProvider.ce(6) };
     }
 
-    protected override void WriteCorrectionReset(NetworkNode node)
+    protected override void ReadCorrectionValue(NetworkNode node)
     {
         ReadMemoryBank((UInt16)ConstantProvider.ce(6), (Byte)ConstantProvider.ce(7), 1, ReceiveCorrectionMessage, node);
     }
 
-    protected override void WriteLumenLevelReset(NetworkNode node)
+    protected override void ReadLumenLevelValue(NetworkNode node)
     {
         ReadMemoryBank((UInt16)ConstantProvider.ce(6), (Byte)ConstantProvider.ce(4), 2, ReceiveLumenLevelMessage, node);
     }
 
-    protected override void WriteRatioReset(NetworkNode node)
+    protected override void ReadRatioValue(NetworkNode node)
     {
         ReadMemoryBank((UInt16)ConstantProvider.ce(6), (Byte)ConstantProvider.ce(8), 1, ReceiveRatioMessage, node);
     }

@@ -166,9 +166,9 @@ namespace FeatureLumenSelection
             var lumenSelectionScriptV1 = (MemoryBankController)Script;
             // Each call queues one item; the values arrive later through HandleFeatureDataReceived
             // under the same item name.
-            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.ClearCorrectionTable(ReadNode),FeatureSet.LumenSelection.LumenCorrectionEnabled);
-            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.ClearLumenLevelTable(ReadNode),FeatureSet.LumenSelection.LumenLevel);
-            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.ClearRatioTable(ReadNode),FeatureSet.LumenSelection.LuminaireOutputRatio);
+            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.GetCorrectionValue(ReadNode),FeatureSet.LumenSelection.LumenCorrectionEnabled);
+            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.GetLumenLevelValue(ReadNode),FeatureSet.LumenSelection.LumenLevel);
+            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.GetRatioValue(ReadNode),FeatureSet.LumenSelection.LuminaireOutputRatio);
             // Marks the temp model so the values read from the device count as an initial load.
             ScriptReadData.InitialLoad = true;
         }
