@@ -6,7 +6,7 @@ using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using System.Linq;
 using Utility;
-using main = DeviceLayerInterface;
+using DeviceLayerInterface;
 
 namespace FeatureLumenSelection
 {
@@ -66,7 +66,7 @@ namespace FeatureLumenSelection
         /// <param name="properties">Device properties</param>
         /// <param name="viewModel">View model of the feature</param>
         /// <param name="readNode">Read node of the feature</param>
-        public void InitializeViewModel(main.IDeviceProperties properties, FeatureViewModel viewModel 
+        public void InitializeViewModel(IDeviceProperties properties, FeatureViewModel viewModel 
             , NetworkNode readNode = null)
         {
             // The read node is not used; the view model is filled from device properties alone.
