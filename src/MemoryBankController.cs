@@ -66,20 +66,18 @@ internal class MemoryBankController : LumenSelectionScriptBase
 
     protected override void ReceiveCorrectionMessage(CommunicationMessage message)
     {
-        Byte[] data2 = new Byte[1];
-        data2[0] = message.Data[0];
         // Any nonzero first byte reads as true.
-        AddCorrectionRow(BitConverter.ToBoolean(data2, 0));
+        AddCorrectionRow(BitConverter.ToBoolean(message.Data, 0));
     }
 
     protected override void ReceiveLumenLevelMessage(CommunicationMessage message)
     {
-        Byte[] data2 = new Byte[2];
+        Byte[] bytes = new Byte[2];
         // Swaps the big-endian reply into little-endian order for ToUInt16, so bytes { 0x01, 0x02
         // } decode as 258; this assumes a little-endian host.
-        data2[0] = message.Data[1];
-        data2[1] = message.Data[0];
-        AddLumenLevelRow(BitConverter.ToUInt16(data2, 0));
+        bytes[0] = message.Data[1];
+        bytes[1] = message.Data[0];
+        AddLumenLevelRow(BitConverter.ToUInt16(bytes, 0));
     }
 
     protected override void ReceiveRatioMessage(CommunicationMessage message)

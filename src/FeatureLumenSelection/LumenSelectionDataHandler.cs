@@ -163,12 +163,12 @@ namespace FeatureLumenSelection
         /// </summary>
         public override void ReadConfiguration()
         {
-            var lumenSelectionScriptV1 = (MemoryBankController)Script;
+            var lumenSelectionScript = (MemoryBankController)Script;
             // Each call queues one item; the values arrive later through HandleFeatureDataReceived
             // under the same item name.
-            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.GetCorrectionValue(ReadNode),FeatureSet.LumenSelection.LumenCorrectionEnabled);
-            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.GetLumenLevelValue(ReadNode),FeatureSet.LumenSelection.LumenLevel);
-            ExecuteReadWriteFunction(() => lumenSelectionScriptV1.GetRatioValue(ReadNode),FeatureSet.LumenSelection.LuminaireOutputRatio);
+            ExecuteReadWriteFunction(() => lumenSelectionScript.GetCorrectionValue(ReadNode),FeatureSet.LumenSelection.LumenCorrectionEnabled);
+            ExecuteReadWriteFunction(() => lumenSelectionScript.GetLumenLevelValue(ReadNode),FeatureSet.LumenSelection.LumenLevel);
+            ExecuteReadWriteFunction(() => lumenSelectionScript.GetRatioValue(ReadNode),FeatureSet.LumenSelection.LuminaireOutputRatio);
             // Marks the temp model so the values read from the device count as an initial load.
             ScriptReadData.InitialLoad = true;
         }
@@ -178,11 +178,11 @@ namespace FeatureLumenSelection
         /// </summary>
         public override void WriteConfiguration()
         {
-            var lumenSelectionScriptV1 = (MemoryBankController)Script;
+            var lumenSelectionScript = (MemoryBankController)Script;
             // Writes the raw LumenLevel, not the GUI level that is saved to file.
-            ExecuteReadWriteFunction(()=>lumenSelectionScriptV1.SetCorrectionValue(Data.LumenCorrectionEnabled.Value,WriteNode),FeatureSet.LumenSelection.LumenCorrectionEnabled);
-            ExecuteReadWriteFunction(()=>lumenSelectionScriptV1.SetLumenLevelValue(Data.LumenLevel.Value,WriteNode),FeatureSet.LumenSelection.LumenLevel);
-            ExecuteReadWriteFunction(()=>lumenSelectionScriptV1.SetRatioValue(Data.LuminaireOutputRatio.Value,WriteNode),FeatureSet.LumenSelection.LuminaireOutputRatio);
+            ExecuteReadWriteFunction(()=>lumenSelectionScript.SetCorrectionValue(Data.LumenCorrectionEnabled.Value,WriteNode),FeatureSet.LumenSelection.LumenCorrectionEnabled);
+            ExecuteReadWriteFunction(()=>lumenSelectionScript.SetLumenLevelValue(Data.LumenLevel.Value,WriteNode),FeatureSet.LumenSelection.LumenLevel);
+            ExecuteReadWriteFunction(()=>lumenSelectionScript.SetRatioValue(Data.LuminaireOutputRatio.Value,WriteNode),FeatureSet.LumenSelection.LuminaireOutputRatio);
         }
 
         /// <summary>
@@ -193,21 +193,21 @@ namespace FeatureLumenSelection
         {
             // Each item is read from row 0 of the script's table for that item name; names not
             // matched here are ignored.
-            DataTable script = Script.GetData(featureName);
+            DataTable table = Script.GetData(featureName);
             if(featureName==FeatureSet.LumenSelection.LumenCorrectionEnabled)
             {
-                ScriptReadData.LumenCorrectionEnabled.Value = script.Rows[0].Field<bool>(FeatureSet.LumenSelection.LumenCorrectionEnabled);
+                ScriptReadData.LumenCorrectionEnabled.Value = table.Rows[0].Field<bool>(FeatureSet.LumenSelection.LumenCorrectionEnabled);
             }
             else if(featureName==FeatureSet.LumenSelection.LumenLevel)
             {
                 // InitialRead is set before the level is assigned, so the level change is handled
                 // as a device read.
                 ScriptReadData.InitialRead = true;
-                ScriptReadData.LumenLevel.Value = script.Rows[0].Field<int>(FeatureSet.LumenSelection.LumenLevel);
+                ScriptReadData.LumenLevel.Value = table.Rows[0].Field<int>(FeatureSet.LumenSelection.LumenLevel);
             }
             else if (featureName == FeatureSet.LumenSelection.LuminaireOutputRatio)
             {
-                ScriptReadData.LuminaireOutputRatio.Value = script.Rows[0].Field<int>(FeatureSet.LumenSelection.LuminaireOutputRatio);
+                ScriptReadData.LuminaireOutputRatio.Value = table.Rows[0].Field<int>(FeatureSet.LumenSelection.LuminaireOutputRatio);
             }
         }
     }

@@ -89,13 +89,12 @@ namespace FeatureLumenSelection
         {
             get
             {
-                // Despite the name, this is the scaled current level. Example: level 5000 at ratio
-                // 80 gives 4000.
-                int guiMaximumLumenLevel = (int)Math.Round(LumenLevel.Value * LuminaireOutputRatio.Value / 100.0);
+                // The current level scaled by the ratio. Example: level 5000 at ratio 80 gives 4000.
+                int scaledLumenLevel = (int)Math.Round(LumenLevel.Value * LuminaireOutputRatio.Value / 100.0);
                 // Integer division truncates down to the step at or below the value. Example: min
                 // 0, step 8, value 4003 gives 4000.
-                int lower = (guiMaximumLumenLevel - GuiMinimumLumenLevel) / GuiStepSize * GuiStepSize + GuiMinimumLumenLevel;
-                int upper = (guiMaximumLumenLevel - GuiMinimumLumenLevel) / GuiStepSize * GuiStepSize + GuiStepSize + GuiMinimumLumenLevel;
+                int lower = (scaledLumenLevel - GuiMinimumLumenLevel) / GuiStepSize * GuiStepSize + GuiMinimumLumenLevel;
+                int upper = (scaledLumenLevel - GuiMinimumLumenLevel) / GuiStepSize * GuiStepSize + GuiStepSize + GuiMinimumLumenLevel;
                 // The step above may pass the scaled maximum, so the top of the range is used
                 // instead.
                 if(upper > GuiMaximumLumenLevel)
@@ -104,7 +103,7 @@ namespace FeatureLumenSelection
                 }
                 // A tie goes to the upper step. Example: lower 4000, upper 4008, value 4004 gives
                 // 4008.
-                return (guiMaximumLumenLevel - lower) >= (upper - guiMaximumLumenLevel) ? upper : lower;
+                return (scaledLumenLevel - lower) >= (upper - scaledLumenLevel) ? upper : lower;
             }
         
         }
@@ -118,7 +117,7 @@ namespace FeatureLumenSelection
         }
         #endregion
 
-        #region Copying
+        #region Comparing
         /// <summary>
         /// Only this data type can match; otherwise the parameter comparison decides.
         /// </summary>
