@@ -167,13 +167,13 @@ namespace FeatureLumenSelection
         /// </summary>
         private void LoadDefaultValues()
         {
-            ((Parameter<bool>)Parameters[ParameterKeys.LumenCorrectionEnabledKey]).Value = true;
-            ((Parameter<int>)Parameters[ParameterKeys.LumenLevelKey]).Min = 0;
-            ((Parameter<int>)Parameters[ParameterKeys.LumenLevelKey]).Max = 10000;
-            ((Parameter<int>)Parameters[ParameterKeys.LumenLevelKey]).Value = 10000;
-            ((Parameter<int>)Parameters[ParameterKeys.LuminaireOutputRatioKey]).Min = 0;
-            ((Parameter<int>)Parameters[ParameterKeys.LuminaireOutputRatioKey]).Max = 100;
-            ((Parameter<int>)Parameters[ParameterKeys.LuminaireOutputRatioKey]).Value = 100;
+            LumenCorrectionEnabled.Value = true;
+            LumenLevel.Min = 0;
+            LumenLevel.Max = 10000;
+            LumenLevel.Value = 10000;
+            LuminaireOutputRatio.Min = 0;
+            LuminaireOutputRatio.Max = 100;
+            LuminaireOutputRatio.Value = 100;
         }
         #endregion
 
